@@ -209,7 +209,7 @@ namespace TurnBasedStrategy.Map
                     // Seconds per cell at the given speed. A cell width of 32 at speed 64 gives
                     // 0.5. Speed must be set, and must not be zero, before GetPos, GetDirection or
                     // AtEnd are used.
-                    timePerCell = (float)grid.MapCellWidth / speed;
+                    timePerCell = grid.CellSize / speed;
                 }
             }
 

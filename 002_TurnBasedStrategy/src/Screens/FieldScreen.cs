@@ -38,6 +38,7 @@ namespace TurnBasedStrategy.Screens
         UnitFactory unitFactory;
 
         private bool todraw = false;
+        private bool endTurnHeld = false;
 
         public CameraController CameraController
         {
@@ -114,6 +115,7 @@ namespace TurnBasedStrategy.Screens
             // The arguments come from VersusScreen's list in the order map [0], units [2],
             // buildings [1].
             CurrentMap = mapLoader.LoadMap(this, mapContent[0], mapContent[2], mapContent[1], 120f, playerOne, playerTwo);
+            CurrentMap.gridPlanner.CurrentTeam = currentPlayer.Team;
             player1.map = CurrentMap;
             player2.map = CurrentMap;
 
@@ -133,6 +135,10 @@ namespace TurnBasedStrategy.Screens
 
             //GUI INIT
             GUI = new SimpleGUI(debugFont);
+            turnLabel = new TextLabel(currentPlayer.Team.TeamName + "'s Turn", debugFont, new Vector2(80, 20));
+            endTurnLabel = new TextLabel("End Turn", debugFont, new Vector2(ScreenManager.GraphicsDevice.Viewport.Width - 80, 20));
+            GUI.addComponent(turnLabel);
+            GUI.addComponent(endTurnLabel);
         }
 
         /// <summary>
@@ -190,6 +196,10 @@ namespace TurnBasedStrategy.Screens
             gui.update(gameTime);
             gui.mouseOver();
             GUIComponent clicked = GUI.mouseClicked();
+            // One press ends one turn, however long the button is held.
+            if (clicked == endTurnLabel && !endTurnHeld)
+                EndTurn(currentPlayer);
+            endTurnHeld = clicked == endTurnLabel;
         }
 
         public override void Draw(GameTime gameTime)
@@ -247,6 +257,8 @@ namespace TurnBasedStrategy.Screens
                 currentPlayer = player1;
                 otherPlayer = player2;
             }
+            CurrentMap.gridPlanner.CurrentTeam = currentPlayer.Team;
+            turnLabel.updateText(currentPlayer.Team.TeamName + "'s Turn");
 
             // Clears Standby on every unit of both teams, not only the new player's units.
             for (int xm = 0; xm < CurrentMap.MapCellWidth; xm++)

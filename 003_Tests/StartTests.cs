@@ -1,0 +1,40 @@
+using System.Linq;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using TurnBasedStrategy.Map;
+using TurnBasedStrategy.Screens;
+using Xunit;
+
+namespace TurnBasedStrategy.Tests
+{
+    [Collection("Game")]
+    public class StartTests
+    {
+        GameFixture fixture;
+
+        public StartTests(GameFixture fixture)
+        {
+            this.fixture = fixture;
+        }
+
+        [Fact]
+        public void VersusModeLeadsToTheMapChoiceAndAClickOnAPreviewStartsThatMap()
+        {
+            var menu = new MainMenuScreen(fixture.Game.Content, fixture.Game.GraphicsDevice);
+            foreach (Screen screen in fixture.Screens.GetScreens())
+                fixture.Screens.RemoveScreen(screen);
+            fixture.Screens.AddScreen(menu, null);
+            menu.HandleInput(GameFixture.Input(default, Keys.Enter));
+            fixture.Frames(3);
+            var versus = Assert.IsType<VersusScreen>(fixture.Screens.GetScreens().Single());
+
+            Rectangle preview = versus.mapButtons[1];
+            fixture.Pointer(preview.Center.X, preview.Center.Y, left: true);
+            versus.Update(new GameTime(), false);
+            fixture.Pointer(0, 0);
+            fixture.Frames(3);
+            var field = Assert.IsType<FieldScreen>(fixture.Screens.GetScreens().Single());
+            Assert.Equal(36, field.currentPlayer.map.MapCellWidth);
+        }
+    }
+}
