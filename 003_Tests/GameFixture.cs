@@ -25,6 +25,11 @@ namespace TurnBasedStrategy.Tests
         {
             Program.game = Game = new StrategyGame();
             Game.RunOneFrame();
+            // RunOneFrame leaves the window unmapped, and X gives keys to mapped windows only.
+            var window = typeof(Game).Assembly.GetType("Sdl+Window");
+            var show = (Delegate)window.GetField("Show", BindingFlags.Public | BindingFlags.Static).GetValue(null);
+            show.DynamicInvoke(Game.Window.Handle);
+            Xdotool("search --sync --onlyvisible --name . windowfocus --sync");
         }
 
         public ScreenManager Screens
@@ -41,8 +46,20 @@ namespace TurnBasedStrategy.Tests
         /// </summary>
         public void Pointer(int x, int y, bool left = false, bool right = false)
         {
-            Process.Start("xdotool", $"mousemove --sync {x} {y} {(left ? "mousedown" : "mouseup")} 1 {(right ? "mousedown" : "mouseup")} 3").WaitForExit();
-            Pump();
+            Xdotool($"mousemove --sync {x} {y} {(left ? "mousedown" : "mouseup")} 1 {(right ? "mousedown" : "mouseup")} 3");
+        }
+
+        /// <summary>
+        /// Runs xdotool on the game's display, then lets the window take what it did.
+        /// </summary>
+        public void Xdotool(string arguments)
+        {
+            Process.Start("xdotool", arguments).WaitForExit();
+            for (int i = 0; i < 5; i++)
+            {
+                System.Threading.Thread.Sleep(10);
+                Pump();
+            }
         }
 
         /// <summary>
@@ -74,6 +91,34 @@ namespace TurnBasedStrategy.Tests
                 Screens.RemoveScreen(screen);
             Screens.AddScreen(field, null);
             return field;
+        }
+
+        /// <summary>
+        /// Puts the cursor on a cell and hands the current player one frame of input there.
+        /// </summary>
+        public static void ClickCell(FieldScreen field, int x, int y, MouseState mouse)
+        {
+            Grid grid = field.currentPlayer.map;
+            field.currentPlayer.Cursor.Position = grid.GridToWorld(new Vector2(x, y));
+            field.currentPlayer.updateInput(Input(mouse), grid);
+        }
+
+        /// <summary>
+        /// Clicks the row of a unit menu that bears the label, with the real pointer.
+        /// </summary>
+        public void ClickMenuRow(UnitMenu menu, string label)
+        {
+            Rectangle row = MenuRows(menu)[label];
+            Pointer(row.Center.X, row.Center.Y, left: true);
+            menu.Update(new GameTime(), false);
+            Pointer(0, 0);
+        }
+
+        public static Dictionary<string, Rectangle> MenuRows(UnitMenu menu)
+        {
+            var labels = (List<string>)typeof(UnitMenu).GetField("allowedMoves", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(menu);
+            var rows = (List<Rectangle>)typeof(UnitMenu).GetField("menuRegions", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(menu);
+            return labels.Zip(rows).ToDictionary(pair => pair.First, pair => pair.Second);
         }
 
         public static InputState Input(MouseState mouse = default, params Keys[] keys)

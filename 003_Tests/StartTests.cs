@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using TurnBasedStrategy.Map;
@@ -15,6 +16,26 @@ namespace TurnBasedStrategy.Tests
         public StartTests(GameFixture fixture)
         {
             this.fixture = fixture;
+        }
+
+        [Fact]
+        public void ExitAndEscapeOnTheTitleScreenCloseTheGame()
+        {
+            var shouldExit = typeof(Game).GetField("_shouldExit", BindingFlags.NonPublic | BindingFlags.Instance);
+            var menu = new MainMenuScreen(fixture.Game.Content, fixture.Game.GraphicsDevice);
+            fixture.Screens.AddScreen(menu, null);
+
+            menu.HandleInput(GameFixture.Input(default, Keys.Down));
+            var enter = GameFixture.Input(default, Keys.Enter);
+            enter.LastKeyboardState = new KeyboardState(Keys.Down);
+            menu.HandleInput(enter);
+            Assert.True((bool)shouldExit.GetValue(fixture.Game));
+            shouldExit.SetValue(fixture.Game, false);
+
+            menu.HandleInput(GameFixture.Input(default, Keys.Escape));
+            Assert.True((bool)shouldExit.GetValue(fixture.Game));
+            shouldExit.SetValue(fixture.Game, false);
+            fixture.Screens.RemoveScreen(menu);
         }
 
         [Fact]
