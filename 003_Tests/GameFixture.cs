@@ -9,6 +9,7 @@ using Microsoft.Xna.Framework.Input;
 using TurnBasedStrategy;
 using TurnBasedStrategy.Map;
 using TurnBasedStrategy.Screens;
+using TurnBasedStrategy.Units;
 using Xunit;
 
 namespace TurnBasedStrategy.Tests
@@ -119,6 +120,48 @@ namespace TurnBasedStrategy.Tests
             var labels = (List<string>)typeof(UnitMenu).GetField("allowedMoves", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(menu);
             var rows = (List<Rectangle>)typeof(UnitMenu).GetField("menuRegions", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(menu);
             return labels.Zip(rows).ToDictionary(pair => pair.First, pair => pair.Second);
+        }
+
+        /// <summary>
+        /// Selects the unit on one cell, clicks another, lets the walk finish, and returns the
+        /// unit menu that opens.
+        /// </summary>
+        public static UnitMenu Move(FieldScreen field, int fromX, int fromY, int toX, int toY)
+        {
+            ClickCell(field, fromX, fromY, LeftClick);
+            ClickCell(field, toX, toY, default);
+            ClickCell(field, toX, toY, LeftClick);
+            field.currentPlayer.state.Update(new GameTime(default, TimeSpan.FromSeconds(10)));
+            return field.currentPlayer.map.activeUnitMenu;
+        }
+
+        public static void Place(Grid grid, Unit unit, int x, int y)
+        {
+            grid.GetCell(unit.Position).Unit = null;
+            grid.Cells[x, y].Unit = unit;
+            unit.Position = new Vector2(x, y);
+        }
+
+        /// <summary>
+        /// A map of one row, loaded as the field loads its own: '.' plain, 'f' forest, 'm'
+        /// mountain, 'w' water; each unit is (column, name, side 1 or 2).
+        /// </summary>
+        public Grid Row(FieldScreen field, string ground, params (int x, string name, int side)[] units)
+        {
+            string[] kinds = { "Plain", "Forest", "Mountain", "Water" };
+            Color[] terrain = ground.Select(c => MapLoader.TerrainLegend.First(kv => kv.Value == kinds[".fmw".IndexOf(c)]).Key).ToArray();
+            Color[] unitPixels = new Color[ground.Length], buildingPixels = new Color[ground.Length];
+            foreach (var unit in units)
+                unitPixels[unit.x] = new Color(MapLoader.UnitLegend.First(kv => kv.Value == unit.name).Key, (byte)unit.side, (byte)0);
+            Texture2D Image(Color[] pixels)
+            {
+                var texture = new Texture2D(Game.GraphicsDevice, pixels.Length, 1);
+                texture.SetData(pixels);
+                return texture;
+            }
+            Grid grid = field.mapLoader.LoadMap(field, Image(terrain), Image(unitPixels), Image(buildingPixels), 120f, field.currentPlayer.Team, field.otherPlayer.Team);
+            grid.gridPlanner.CurrentTeam = field.currentPlayer.Team;
+            return grid;
         }
 
         public static InputState Input(MouseState mouse = default, params Keys[] keys)
