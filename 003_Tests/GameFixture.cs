@@ -97,11 +97,18 @@ namespace TurnBasedStrategy.Tests
         /// <summary>
         /// Puts the cursor on a cell and hands the current player one frame of input there.
         /// </summary>
-        public static void ClickCell(FieldScreen field, int x, int y, MouseState mouse)
+        public static void ClickCell(FieldScreen field, int x, int y, MouseState mouse, MouseState last = default)
         {
             Grid grid = field.currentPlayer.map;
+            InputState input = Input(mouse);
+            input.LastMouseState = last;
             field.currentPlayer.Cursor.Position = grid.GridToWorld(new Vector2(x, y));
-            field.currentPlayer.updateInput(Input(mouse), grid);
+            field.currentPlayer.updateInput(input, grid);
+        }
+
+        public static T Private<T>(object owner, string field)
+        {
+            return (T)owner.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
         }
 
         /// <summary>
@@ -117,8 +124,8 @@ namespace TurnBasedStrategy.Tests
 
         public static Dictionary<string, Rectangle> MenuRows(UnitMenu menu)
         {
-            var labels = (List<string>)typeof(UnitMenu).GetField("allowedMoves", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(menu);
-            var rows = (List<Rectangle>)typeof(UnitMenu).GetField("menuRegions", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(menu);
+            var labels = Private<List<string>>(menu, "allowedMoves");
+            var rows = Private<List<Rectangle>>(menu, "menuRegions");
             return labels.Zip(rows).ToDictionary(pair => pair.First, pair => pair.Second);
         }
 

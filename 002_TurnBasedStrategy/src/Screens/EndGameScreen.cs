@@ -30,11 +30,6 @@ namespace TurnBasedStrategy.Screens
                 message = player.Team.TeamName + " wins!";
         }
 
-        public string Message
-        {
-            get { return message; }
-        }
-
         public override void HandleInput(InputState input)
         {
             PlayerIndex playerIndex;
