@@ -12,7 +12,7 @@ namespace TurnBasedStrategy
 
         public static void DrawRect(SpriteBatch spriteBatch, Rectangle rect, Color color)
         {
-            if (pixel == null || pixel.GraphicsDevice != spriteBatch.GraphicsDevice)
+            if (pixel == null)
             {
                 pixel = new Texture2D(spriteBatch.GraphicsDevice, 1, 1);
                 pixel.SetData(new[] { Color.White });

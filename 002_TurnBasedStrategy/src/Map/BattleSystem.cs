@@ -16,7 +16,7 @@ namespace TurnBasedStrategy.Map
 
         private Grid map;
         private Random random = new Random();
-        private List<Tuple<Vector2, string>> strikes = new List<Tuple<Vector2, string>>();
+        private Dictionary<Vector2, string> strikes = new Dictionary<Vector2, string>();
         private float displayTime;
 
         public BattleSystem(Grid map)
@@ -98,7 +98,8 @@ namespace TurnBasedStrategy.Map
                 defender.Health -= damage;
                 text = "-" + damage;
             }
-            strikes.Add(Tuple.Create(defender.Position, text));
+            string before;
+            strikes[defender.Position] = strikes.TryGetValue(defender.Position, out before) ? before + " " + text : text;
         }
 
         private bool RemoveIfDead(Unit unit, Player player)
@@ -119,10 +120,10 @@ namespace TurnBasedStrategy.Map
                 return;
             displayTime -= (float)gameTime.ElapsedGameTime.TotalSeconds;
             SpriteFont font = map.screen.ScreenManager.BellMT;
-            foreach (Tuple<Vector2, string> strike in strikes)
+            foreach (KeyValuePair<Vector2, string> strike in strikes)
             {
-                Vector2 position = map.screen.CameraController.WorldToScreen(map.GridToWorld(strike.Item1));
-                spriteBatch.DrawString(font, strike.Item2, position, Color.Red);
+                Vector2 position = map.screen.CameraController.WorldToScreen(map.GridToWorld(strike.Key));
+                spriteBatch.DrawString(font, strike.Value, position, Color.Red);
             }
         }
     }

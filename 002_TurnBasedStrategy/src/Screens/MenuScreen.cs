@@ -25,7 +25,7 @@ namespace TurnBasedStrategy.Screens
             get { return text; }
         }
 
-        public virtual void OnSelectEntry(PlayerIndex playerIndex)
+        public void OnSelectEntry(PlayerIndex playerIndex)
         {
             if (Selected != null)
                 Selected(this, new PlayerIndexEventArgs(playerIndex));
