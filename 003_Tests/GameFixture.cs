@@ -35,7 +35,7 @@ namespace TurnBasedStrategy.Tests
 
         public ScreenManager Screens
         {
-            get { return Game.ScreenManager; }
+            get { return Game.Components.OfType<ScreenManager>().Single(); }
         }
 
         public void Dispose()

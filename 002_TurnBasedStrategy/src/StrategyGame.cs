@@ -24,11 +24,6 @@ namespace TurnBasedStrategy
             Components.Add(screenManager);
         }
 
-        public ScreenManager ScreenManager
-        {
-            get { return screenManager; }
-        }
-
         protected override void Initialize()
         {
             base.Initialize();

@@ -19,7 +19,6 @@ namespace TurnBasedStrategy.PC
         public int money;
         public PlayerState state;
 
-        private FieldScreen screen;
         private Team team;
         private CameraController camera;
         private List<Unit> units = new List<Unit>();
@@ -27,18 +26,12 @@ namespace TurnBasedStrategy.PC
 
         public Player(FieldScreen screen, Team team, CameraController camera, int number)
         {
-            this.screen = screen;
             this.team = team;
             this.camera = camera;
             state = new PlayerStateReady(this);
         }
 
         public Cursor Cursor { get; set; }
-
-        public FieldScreen Screen
-        {
-            get { return screen; }
-        }
 
         public CameraController Camera
         {
