@@ -43,6 +43,12 @@ namespace TurnBasedStrategy.Tests
         {
             FieldScreen field = fixture.StartMatch("debugMap");
             Grid grid = field.currentPlayer.map;
+            Unit footman = grid.Cells[13, 3].Unit;
+
+            fixture.Pointer(1050, 250);
+            Assert.True(footman.IsMouseOverUnit(field.CameraController));
+            fixture.Pointer(5, 5);
+            Assert.False(footman.IsMouseOverUnit(field.CameraController));
 
             fixture.Pointer(130, 90);
             field.currentPlayer.Update(new GameTime());
@@ -57,6 +63,8 @@ namespace TurnBasedStrategy.Tests
             }
             Pan("Right", 1);
             Assert.Equal(new Vector2(600, 0), Vector2.Round(field.CameraController.ScreenToWorld(Vector2.Zero)));
+            field.currentPlayer.Update(new GameTime());
+            Assert.Same(grid.Cells[1, 1], field.currentPlayer.Cursor.PreviousCell);
             Pan("Right Down", 100);
             Assert.Equal(new Vector2(32 * 120 - 1920, 10 * 120 - 1080), Vector2.Round(field.CameraController.ScreenToWorld(Vector2.Zero)));
         }

@@ -159,6 +159,9 @@ namespace TurnBasedStrategy.Tests
             Assert.False(moves.CanMove(grid.Cells[4, 0]));
             Assert.False(moves.CanMove(grid.Cells[5, 0]));
             Assert.True(moves.CanAttack(grid.Cells[4, 0]));
+            Grid map = field.currentPlayer.map;
+            var attacks = GameFixture.Private<Planner.Area>(map.gridPlanner.GetMovementArea(map.Cells[13, 3], map), "attacks");
+            Assert.Equal(attacks.Select(node => node.position).Distinct().Count(), attacks.Count);
             Assert.Equal(4, moves.GetPath(grid.Cells[3, 0]).Count);
         }
     }

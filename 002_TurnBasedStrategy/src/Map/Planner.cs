@@ -169,9 +169,8 @@ namespace TurnBasedStrategy.Map
             public float waitTurns;
 
             /// <summary>
-            /// Nodes are equal when their positions match, which is what Area.Contains and
-            /// queue.Contains rely on. GetHashCode does not follow this, so these nodes must not be
-            /// used as keys in hashed collections or Union.
+            /// Nodes are equal when their positions match, which is what Area.Contains,
+            /// queue.Contains and Union rely on; GetHashCode follows the position too.
             /// </summary>
             public override bool Equals(object obj)
             {
@@ -184,7 +183,7 @@ namespace TurnBasedStrategy.Map
 
             public override int GetHashCode()
             {
-                return base.GetHashCode();
+                return position.GetHashCode();
             }
         }
 
@@ -312,8 +311,7 @@ namespace TurnBasedStrategy.Map
             }
 
             /// <summary>
-            /// Union de-duplicates using hashing, and PathNode hashes by reference, so overlapping
-            /// cells from different searches can both remain.
+            /// Union de-duplicates by position, so a cell that several searches reach is kept once.
             /// </summary>
             public static Area operator +(Area a, Area b)
             {

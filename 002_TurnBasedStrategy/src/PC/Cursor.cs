@@ -62,10 +62,12 @@ namespace TurnBasedStrategy.PC
                 {
                     dir.X = 0;
                 }
-                dir.Normalize();
+                if (dir != Vector2.Zero)
+                    dir.Normalize();
                 // One cell against the motion, so a move to the right guesses the cell to the
-                // left.
-                guessAdjacentPreviousCell = grid.GetCell(grid.WorldToGrid(Position) - dir);
+                // left. With no mouse motion (the view panned under a still pointer) it is the
+                // cell just left.
+                guessAdjacentPreviousCell = dir == Vector2.Zero ? previousCell : grid.GetCell(grid.WorldToGrid(Position) - dir);
 
                 isOnScreen = camera.Screen.Contains(ms.X, ms.Y);
             }

@@ -278,9 +278,9 @@ namespace TurnBasedStrategy.Units
         public bool IsMouseOverUnit(CameraController camera)
         {
             Vector2 mousePos = camera.ScreenToWorld(new Vector2(Mouse.GetState().X, Mouse.GetState().Y));
-            // Hit test is a circle around Position whose radius is the width of the sprite for the
-            // current facing.
-            return (Position - mousePos).Length() <= SpriteTextures[this.Dir].Width;
+            // Hit test is a circle around the world point of Position whose radius is the width of
+            // the sprite for the current facing.
+            return (grid.GridToWorld(Position) - mousePos).Length() <= SpriteTextures[this.Dir].Width;
         }
 
     }
