@@ -89,9 +89,11 @@ namespace TurnBasedStrategy
 
         public void updateText(String s)
         {
-            // rect is not remeasured here, so the hit box and draw origin stay sized to the
-            // constructor's text.
+            // rect is remeasured, so the hit box and draw origin stay centred on position.
             this.text = s;
+            Vector2 dimensions = font.MeasureString(text);
+            rect = new Rectangle((int) (position.X - dimensions.X / 2), (int) (position.Y - dimensions.Y / 2),
+                (int) dimensions.X, (int) dimensions.Y);
         }
     }
 }

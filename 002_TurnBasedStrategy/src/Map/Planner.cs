@@ -470,6 +470,7 @@ namespace TurnBasedStrategy.Map
         // of the available moves.
         public PathNode GetNearestAdjacentMoveNode(Area availableMoves, PathNode attackLocation)
         {
+            PathNode nearest = null;
             List<Vector2> directions = new List<Vector2>();
 
             directions.Add(Vector2.Zero);
@@ -481,16 +482,16 @@ namespace TurnBasedStrategy.Map
             foreach (Vector2 direction in directions)
             {
                 Vector2 location = attackLocation.position + direction;
-                PathNode node = new PathNode();
-                node.position = location;
+                // The search's own node, with its source link and depth.
+                PathNode node = availableMoves.Find(n => n.position == location);
 
-                if (availableMoves.Contains(node)) // available moves is a path node list
+                if (node != null && (nearest == null || node.depth < nearest.depth)) // available moves is a path node list
                 {
-                    return node;
+                    nearest = node;
                 }
             }
 
-            return null;
+            return nearest;
         }
 
         public List<TurnBasedStrategy.Units.Unit> getUnitsInAttackRange(TurnBasedStrategy.Units.Unit unit, TurnBasedStrategy.Map.Grid grid, Vector2 cellPosition)

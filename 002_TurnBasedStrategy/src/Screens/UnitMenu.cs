@@ -161,6 +161,7 @@ namespace TurnBasedStrategy.Screens
                                 // origin.
                                 unit.Capture(grid.GetCell(grid.WorldToGrid(unitCoord)).Building, player);
                                 unit.Wait();
+                                if (currentCell != originCell && originCell.Building != null) originCell.Building.ResetCapture();
                                 break;
                             case "Cancel":
                                 // Puts the unit back on its origin cell only if it actually moved.

@@ -124,13 +124,13 @@ namespace TurnBasedStrategy.Units
         } }
 
         /// <summary>
-        /// Same mapping as MinAttackRange, so both return 3 for attackRange 3 and both return 1 for
-        /// attackRange 4.
+        /// Same mapping as MinAttackRange up to attackRange 3, so both return 3 for attackRange 3;
+        /// anything above 3 is its own maximum, so attackRange 4 gives 4.
         /// </summary>
         public int MaxAttackRange { get { switch (attackRange)
         {
             default:
-                return 1;
+                return Math.Max(1, attackRange);
             case 2:
                 return 2;
             case 3:
