@@ -455,7 +455,7 @@ namespace TurnBasedStrategy.Map
         */
         public MovementArea GetMovementArea(Cell cell, Grid grid)
         {
-            TurnBasedStrategy.Units.Unit unit = cell.Unit;
+            Unit unit = cell.Unit;
             Area availableMoves = GetAvailableMoves(grid, unit.Stats.Movement, (int)cell.Position.X,
                                       (int)cell.Position.Y, unit.Stats.MovementType);
             return new MovementArea(grid, availableMoves, p => GetAttacksFrom(grid, unit.Stats.MinAttackRange, unit.Stats.MaxAttackRange, p));
@@ -494,14 +494,14 @@ namespace TurnBasedStrategy.Map
             return nearest;
         }
 
-        public List<TurnBasedStrategy.Units.Unit> getUnitsInAttackRange(TurnBasedStrategy.Units.Unit unit, TurnBasedStrategy.Map.Grid grid, Vector2 cellPosition)
+        public List<Unit> getUnitsInAttackRange(Unit unit, Grid grid, Vector2 cellPosition)
         {
             int currX = (int)cellPosition.X;
             int currY = (int)cellPosition.Y;
             int range = unit.Stats.AttackRange;
 
             // get attack range data
-            List<TurnBasedStrategy.Units.Unit> unitsInRange = new List<TurnBasedStrategy.Units.Unit>();
+            List<Unit> unitsInRange = new List<Unit>();
             Area availableAttacks = GetAvailableMoves(grid, range, currX, currY, MovementType.Attack);
 
             foreach (PathNode p in availableAttacks)
@@ -510,7 +510,7 @@ namespace TurnBasedStrategy.Map
                 // looked up.
                 if (grid.IsCellValid(p.position) && grid.GetCell(p.position).IsOccupied)
                 {
-                    TurnBasedStrategy.Units.Unit targetUnit = grid.GetCell(p.position).unit;
+                    Unit targetUnit = grid.GetCell(p.position).unit;
                     if (targetUnit.Team != unit.Team)
                         unitsInRange.Add(targetUnit);
                 }
@@ -579,7 +579,7 @@ namespace TurnBasedStrategy.Map
 
                 // Mark the node as visited.
                 visitedNodes[next.position] = true;
-                maxDepth = System.Math.Max(maxDepth, (int)next.depth);
+                maxDepth = Math.Max(maxDepth, (int)next.depth);
 
                 // Check this node
                 if (next.waitTurns >= Terrain.GetNumMoves(movementType, grid.Cells[(int)next.position.X, (int)next.position.Y].TerrainData.Type))
@@ -600,8 +600,8 @@ namespace TurnBasedStrategy.Map
                         // Enemy-occupied cells block movement but not attack searches. Cells held
                         // by the current team can be passed through, and are taken out of the
                         // result afterwards.
-                        if (grid.IsCellValid(new Vector2(neighbor.X, neighbor.Y)) && //Check whether we are exploring out of bounds
-                            !visitedNodes.ContainsKey(new Vector2(neighbor.X, neighbor.Y)) &&  // not visited
+                        if (grid.IsCellValid(neighbor) && //Check whether we are exploring out of bounds
+                            !visitedNodes.ContainsKey(neighbor) &&  // not visited
                             !queue.Contains(neighborNode) &&
                             ((!grid.Cells[(int)neighbor.X, (int)neighbor.Y].IsOccupied) || //If no unit is occupying the cell
                              movementType == MovementType.Attack || // Attack allowed
@@ -652,15 +652,13 @@ namespace TurnBasedStrategy.Map
 
             foreach (PathNode node in availableAttacks)
             {
-                PathNode cell = node;
-                grid.HighlightCell(spriteBatch, (int)cell.position.X, (int)cell.position.Y,
+                grid.HighlightCell(spriteBatch, (int)node.position.X, (int)node.position.Y,
                                    new Color(255, 50, 50, 100));
             }
 
             foreach (PathNode node in availableMoves)
             {
-                PathNode cell = node;
-                grid.HighlightCell(spriteBatch, (int)cell.position.X, (int)cell.position.Y, new Color(0, 0, 255, 100));
+                grid.HighlightCell(spriteBatch, (int)node.position.X, (int)node.position.Y, new Color(0, 0, 255, 100));
             }
         }
 
@@ -700,10 +698,10 @@ namespace TurnBasedStrategy.Map
             }
 
             // counts HQs for the current player
-            List<Building> numHqs = fieldScreen.currentPlayer.Buildings.Where(building => building.Name == "HQ").ToList();
+            List<Building> hqs = fieldScreen.currentPlayer.Buildings.Where(building => building.Name == "HQ").ToList();
 
             // ends game once the current player holds at least two HQs
-            if (numHqs.Count >= 2)
+            if (hqs.Count >= 2)
             {
                 endScreen = new EndGameScreen(fieldScreen.currentPlayer.map, fieldScreen.CameraController, fieldScreen.currentPlayer);
                 screenManager.AddScreen(endScreen, fieldScreen.ControllingPlayer);
