@@ -427,8 +427,6 @@ namespace TurnBasedStrategy.Screens
         /// </summary>
         public override void HandleInput(InputState input)
         {
-            MouseState ms = Mouse.GetState();
-            Vector2 mousePosition = new Vector2(ms.X, ms.Y);
             base.HandleInput(input);
         }
     }

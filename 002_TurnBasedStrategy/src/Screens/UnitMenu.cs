@@ -230,9 +230,6 @@ namespace TurnBasedStrategy.Screens
 
         public override void HandleInput(InputState input)
         {
-            MouseState mouseState = Mouse.GetState();
-            Vector2 mousePosition = new Vector2(mouseState.X, mouseState.Y);
-
             base.HandleInput(input);
         }
 

@@ -248,7 +248,7 @@ namespace TurnBasedStrategy.Units
 
             // Points scale with remaining health and are truncated: 7 of 10 HP gives 0.7 * 50 = 35
             // points; full health gives 50.
-            int points = (int) (((float) health / (float) stats.MaxHealth) * 50.0f);
+            int points = (int) (((float) health / stats.MaxHealth) * 50.0f);
             bool outcome = building.Capture(points, team);
             if (outcome)
             {
