@@ -115,10 +115,10 @@ namespace TurnBasedStrategy.Screens
             // Load all images
             //
             mapImages = new List<List<Texture2D>>();
-            foreach (List<string> test in mapContent)
+            foreach (List<string> assetNames in mapContent)
             {
                 List<Texture2D> imageContent = new List<Texture2D>();
-                foreach (string imageName in test)
+                foreach (string imageName in assetNames)
                 {
                     imageContent.Add(ScreenManager.Game.Content.Load<Texture2D>(imageName));
                 }
@@ -132,28 +132,25 @@ namespace TurnBasedStrategy.Screens
 
             int yOffset = 80;
             int xOffset = 25;
-            int height = 1920;
-            int xDist = 10;
+            int width = 1920;
             int yDist = 10;
-            int imgS = mapImageScale;
 
             // Previews are laid out left to right, with 15 px gaps.
-            foreach (List<Texture2D> mapContent in mapImages)
+            foreach (List<Texture2D> images in mapImages)
             {
                 // When the next preview would reach past x = 1920, layout wraps to x = 10 and
                 // moves down by the previous preview's height plus 15.
-                if (xOffset + mapContent[0].Width * imgS > height)
+                if (xOffset + images[0].Width * mapImageScale > width)
                 {
                     xOffset = 10;
                     yOffset += yDist + 15;
                 }
                 // Example: a 32x20 texture at scale 4 gives a 128x80 button, and the next one
                 // starts at x = 25 + 128 + 15 = 168.
-                Rectangle rect = new Rectangle(xOffset, yOffset, mapContent[0].Width * imgS, mapContent[0].Height * imgS);
-                xOffset += mapContent[0].Width * imgS + 15;
-                xDist = mapContent[0].Width * imgS;
+                Rectangle rect = new Rectangle(xOffset, yOffset, images[0].Width * mapImageScale, images[0].Height * mapImageScale);
+                xOffset += images[0].Width * mapImageScale + 15;
                 // Only the last preview placed sets the row step, not the tallest one in the row.
-                yDist = mapContent[0].Height * imgS;
+                yDist = images[0].Height * mapImageScale;
                 mapButtons.Add(rect);
             }
 
