@@ -123,11 +123,11 @@ namespace TurnBasedStrategy.Screens
             MouseState ms = Mouse.GetState();
             // The raw mouse position goes through the UI transform so it can be compared with
             // attackButton and cancelButton.
-            Vector2 ms2 = cameraController.ScreenToWorldUI(new Vector2(ms.X, ms.Y));
+            Vector2 uiMouse = cameraController.ScreenToWorldUI(new Vector2(ms.X, ms.Y));
 
             // This tests the held button state, not a press edge, so it fires on any frame the
             // button is down over the rectangle.
-            if (ms.LeftButton == ButtonState.Pressed && attackButton.Contains((int)ms2.X, (int)ms2.Y))
+            if (ms.LeftButton == ButtonState.Pressed && attackButton.Contains((int)uiMouse.X, (int)uiMouse.Y))
             {
                 // Passes the counterattack flag computed at construction, so the fight uses the
                 // same range result the screen showed.
@@ -137,7 +137,7 @@ namespace TurnBasedStrategy.Screens
                 ScreenManager.RemoveScreen(this);
             }
 
-            if (ms.LeftButton == ButtonState.Pressed && cancelButton.Contains((int)ms2.X, (int)ms2.Y))
+            if (ms.LeftButton == ButtonState.Pressed && cancelButton.Contains((int)uiMouse.X, (int)uiMouse.Y))
             {
                 ScreenManager.RemoveScreen(this);
                 // If the attacker moved this turn, put it back. The cell links and the unit's

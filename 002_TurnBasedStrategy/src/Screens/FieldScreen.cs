@@ -37,7 +37,7 @@ namespace TurnBasedStrategy.Screens
         // Not necessarily needed yet, used for dynamic load of prefabs.
         UnitFactory unitFactory;
 
-        private bool todraw = false;
+        private bool covered = false;
         private bool endTurnHeld = false;
 
         public CameraController CameraController
@@ -174,7 +174,7 @@ namespace TurnBasedStrategy.Screens
         public override void Update(GameTime gameTime, bool otherScreenHasFocus)
         {
             // Exit the game when Back is pressed.
-            todraw = otherScreenHasFocus;
+            covered = otherScreenHasFocus;
             if (GamePad.GetState(PlayerIndex.One).Buttons.Back == ButtonState.Pressed)
                 ScreenManager.Game.Exit();
 
@@ -209,7 +209,7 @@ namespace TurnBasedStrategy.Screens
             this.CameraController.Update(gameTime, CurrentMap);
             spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend, null, null, null, null, CameraController.ComputeCameraViewTransform());
             CurrentMap.Draw(gameTime, cameraController, spriteBatch, currentPlayer);
-            if (!todraw)
+            if (!covered)
             {
                 //Only Draw when its one of our views.
                 currentPlayer.Draw(spriteBatch);
